@@ -68,6 +68,18 @@ namespace DorraVel.Game
             if (y < 0) y = 0;
         }
 
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.AfterSceneLoad)]
+        private static void Open()
+        {
+            if (!Supported) return;
+            DefaultRect(out int x, out int y, out int w, out int hgt);
+            Screen.SetResolution(w, hgt, FullScreenMode.Windowed);
+            RememberWindowed(w, hgt);
+            var info = Screen.mainWindowDisplayInfo;
+            Screen.MoveMainWindowTo(ref info, new Vector2Int(x, y));
+            new GameObject("WindowMode").AddComponent<WindowMode>();
+        }
+
         void Awake()
         {
             // Kept across scene loads so F11 keeps working after a scene change.
