@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using Xunit;
 
 /// <summary>The game as its users run it: the example player, one process each.</summary>
@@ -30,5 +29,20 @@ public class PlayerTests
         Assert.Equal("Windowed 1613x907 at (153, 86)", Frame(player, ""));
         player.StandardInput.Close();
         Assert.True(player.WaitForExit(10000));
+    }
+
+    [Fact]
+    public void ASecondCopyQuitsUnlessAllowMulti()
+    {
+        using Process first = Start("");
+        Assert.StartsWith("Windowed", first.StandardOutput.ReadLine());
+        using Process second = Start("");
+        Assert.True(second.WaitForExit(10000));
+        Assert.StartsWith("[SingleInstance]", second.StandardOutput.ReadToEnd());
+        using Process third = Start("-allowmulti");
+        Assert.StartsWith("Windowed", third.StandardOutput.ReadLine());
+        Assert.False(first.HasExited || third.HasExited);
+        first.Kill();
+        third.Kill();
     }
 }
