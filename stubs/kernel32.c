@@ -12,7 +12,7 @@ void *CreateMutexW(void *attributes, int initialOwner, const uint16_t *name)
 {
     char path[4096];
     const char *tmp = getenv("TMPDIR");
-    char *p = path + snprintf(path, 1024, "%s/", tmp && *tmp ? tmp : "/tmp");
+    char *p = path + snprintf(path, 1024, "%.1000s/", tmp && *tmp ? tmp : "/tmp");
     for (; *name && p < path + 4000; name++) /* UTF-16 to UTF-8, a unit at a time */
         if (*name < 0x80) *p++ = (char)*name;
         else if (*name < 0x800) { *p++ = 0xC0 | *name >> 6; *p++ = 0x80 | (*name & 0x3F); }
