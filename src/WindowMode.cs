@@ -46,22 +46,22 @@ namespace DorraVel.Game
         /// </summary>
         public static void DefaultRect(out int x, out int y, out int w, out int hgt)
         {
-            int sw_ = Screen.currentResolution.width;
-            int sh_ = Screen.currentResolution.height;
-            if (sw_ < 640 || sh_ < 480) { sw_ = 1280; sh_ = 720; } // 取不到（编辑器 / 早期）回退
+            int sw = Screen.currentResolution.width;
+            int sh = Screen.currentResolution.height;
+            if (sw < 640 || sh < 480) { sw = 1280; sh = 720; } // 取不到（编辑器 / 早期）回退
 
             // On a 1920×1080 screen this gives w = 1613 and hgt = 907; the caps 1840 and 960 leave
             // them unchanged, so x = 153 and y = 86.
-            w = Mathf.RoundToInt(sw_ * 0.84f);
+            w = Mathf.RoundToInt(sw * 0.84f);
             hgt = Mathf.RoundToInt(w * 9f / 16f);
-            int cap16 = Mathf.Max(960, sw_ - 80);
-            int cap9 = Mathf.Max(540, sh_ - 120);
-            if (w > cap16) w = cap16;
-            if (hgt > cap9) { hgt = cap9; w = Mathf.RoundToInt(hgt * 16f / 9f); }
+            int maxW = Mathf.Max(960, sw - 80);
+            int maxH = Mathf.Max(540, sh - 120);
+            if (w > maxW) w = maxW;
+            if (hgt > maxH) { hgt = maxH; w = Mathf.RoundToInt(hgt * 16f / 9f); }
             if (w < 640) w = 640;
             if (hgt < 360) hgt = 360;
-            x = (sw_ - w) / 2;
-            y = (sh_ - hgt) / 2;
+            x = (sw - w) / 2;
+            y = (sh - hgt) / 2;
             // A small screen can still be smaller than the clamped size, e.g. a height of 480
             // against the 540 floor of the height cap.
             if (x < 0) x = 0;
